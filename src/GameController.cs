@@ -34,7 +34,7 @@ public class GameController : MonoBehaviour
     [Header("-==Mission Info==-")]
     public Transform[] startTransform;
     public float missionTimer;
-    public int missionСomplexity;
+    public int missionComplexity;
     public int numTrack;
     public GameObject[] tracks;
     public int numPoint;
@@ -107,9 +107,9 @@ public class GameController : MonoBehaviour
 
         // Written by MenuManager.ChooseLevel. Defaults to the easiest difficulty when never set.
         // Only 1, 2 and 3 set up a track.
-        missionСomplexity = PlayerPrefs.GetInt("complexity", 1);
+        missionComplexity = PlayerPrefs.GetInt("complexity", 1);
 
-        if (missionСomplexity == 1)
+        if (missionComplexity == 1)
         {
             missionTimer = 180;
             tracks[0].SetActive(true);
@@ -125,7 +125,7 @@ public class GameController : MonoBehaviour
             // counter in Update divides by that array's length.
             currentPoins = 1;
         }
-        else if (missionСomplexity == 2)
+        else if (missionComplexity == 2)
         {
             missionTimer = 240;
             // The int overload excludes the upper bound, so this yields track 1 or 2 at random.
@@ -155,7 +155,7 @@ public class GameController : MonoBehaviour
             }
             
         }
-        else if (missionСomplexity == 3)
+        else if (missionComplexity == 3)
         {
             missionTimer = 360;
             numTrack = 3;
