@@ -93,13 +93,10 @@ public class GameController : MonoBehaviour
         // Load must run first, since carId picks which prefab to spawn. An absent key gives car 0.
         Load();
 
-        int startTransformid = 0;
-        GameObject inst = Instantiate(cars[carId], startTransform[startTransformid].position, startTransform[startTransformid].rotation) as GameObject;
+        player = Instantiate(cars[carId], startTransform[0].position, startTransform[0].rotation);
 
-        inst.name = "Player";
-        inst.GetComponent<CarManager>().gc = this;
-
-        player = inst;
+        player.name = "Player";
+        player.GetComponent<CarManager>().gc = this;
 
         carController = player.GetComponent<RCCCarControllerV2>();
         // Makes the car start facing the same way as its guide arrow.
@@ -284,7 +281,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void ChangeTimer(int t, bool isGood, string message)
     {
-        GameObject ti = Instantiate(timeInfo) as GameObject;
+        GameObject ti = Instantiate(timeInfo);
         ti.transform.SetParent(wndGame.transform);
         ti.transform.localPosition = new Vector3(0, 210);
         ti.transform.localScale = Vector3.one;
